@@ -1,0 +1,12 @@
+using System.CodeDom.Compiler;
+using Foundation;
+
+namespace Jalmebex.PhonoWriter.Mac
+{
+	partial class WordImageView
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

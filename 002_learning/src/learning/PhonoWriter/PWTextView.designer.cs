@@ -1,0 +1,12 @@
+using AppKit;
+using Foundation;
+
+namespace Jalmebex.PhonoWriter.Mac
+{
+  partial class PWTextView
+  {
+    void ReleaseDesignerOutlets ()
+    {
+    }
+  }
+}

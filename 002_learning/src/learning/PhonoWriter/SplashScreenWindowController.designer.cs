@@ -1,0 +1,11 @@
+using Foundation;
+
+namespace Jalmebex.PhonoWriter.Mac
+{
+  public partial class SplashScreenWindowController
+  {
+    void ReleaseDesignerOutlets ()
+    {
+    }
+  }
+}
