@@ -5,7 +5,6 @@ using Jalmebex.PhonoWriter.Core;
 using Jalmebex.PhonoWriter.Core.Database.Models;
 using Jalmebex.PhonoWriter.Core.Enumerations;
 using Jalmebex.PhonoWriter.Core.Utils;
-using Jalmebex.PhonoWriter.Mac.Cells;
 using Jalmebex.PhonoWriter.Shared;
 using Jalmebex.PhonoWriter.Shared.Windows;
 using Jalmebex.PhonoWriter.Shared.Utils;

@@ -1,8 +1,5 @@
 using AppKit;
 using Foundation;
-using GlobalToolPack.List;
-using GlobalToolPack.Mac;
-using GlobalToolPack.String;
 using Jalmebex.PhonoWriter.Core.Database.Models;
 using Jalmebex.PhonoWriter.Mac.Models;
 using Jalmebex.PhonoWriter.Shared;

@@ -11,7 +11,7 @@ using Jalmebex.PhonoWriter.SpeechEngines.MacNative;
 
 namespace Jalmebex.PhonoWriter.SpeechEngines.Mac
 {
-    [Export(typeof(SpeechEngine))]
+    [System.ComponentModel.Composition.Export(typeof(SpeechEngine))]
     public class MacSpeechEngine : SpeechEngine
     {
         private RecognizersManager _recognizersManager;

@@ -5,7 +5,6 @@ using AppKit;
 using System.Net;
 using System.Linq;
 using System.Collections.Generic;
-using Jalmebex.PhonoWriter.Shared.Translator;
 using Jalmebex.PhonoWriter.Core.Database.Models;
 
 namespace Jalmebex.PhonoWriter.Mac

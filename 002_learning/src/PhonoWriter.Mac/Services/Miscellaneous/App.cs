@@ -380,6 +380,11 @@ namespace Jalmebex.PhonoWriter.Mac
         {
         }
 
+        protected override void OpenFile(string path)
+        {
+            NSWorkspace.SharedWorkspace.OpenFile(path);
+        }
+
         protected override void ShowSplashScreen()
         {
             if (SplashScreenWindowController == null)

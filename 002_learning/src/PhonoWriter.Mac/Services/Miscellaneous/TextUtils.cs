@@ -3,9 +3,9 @@ using System;
 
 namespace Jalmebex.PhonoWriter.Mac
 {
-    public class TextUtils
+    public static class TextUtils
     {
-        public static NSRange FindWordBoundries(string text, NSRange position)
+        public static NSRange FindWordBoundries(this string text, NSRange position)
         {
             if (position.Location < 0)
                 position.Location = 0;

@@ -1,0 +1,7 @@
+namespace Jalmebex.PhonoWriter.Shared.Classes
+{
+    public enum FetchTypeEnum
+    {
+        Normal
+    }
+}

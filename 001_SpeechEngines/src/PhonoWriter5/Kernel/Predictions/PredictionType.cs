@@ -1,0 +1,14 @@
+namespace Jalmebex.PhonoWriter.Shared.Predictions
+{
+    /// <summary>
+    /// The predictor a prediction comes from.
+    /// </summary>
+    public enum PredictionType
+    {
+        Classic,
+        Fuzzy,
+        Phonetic,
+        Relationship,
+        Dictionnary
+    }
+}

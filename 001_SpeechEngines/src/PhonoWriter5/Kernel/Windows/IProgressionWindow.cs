@@ -1,0 +1,7 @@
+namespace Jalmebex.PhonoWriter.Shared.Windows
+{
+    public interface IProgressionWindow : IWindow
+    {
+        void Update(double progression, string message);
+    }
+}
