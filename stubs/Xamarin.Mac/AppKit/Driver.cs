@@ -56,7 +56,7 @@ namespace AppKit
             {
                 var selector = action.Groups[1].Value;
                 var windows = application.VisibleWindows.OrderByDescending(w => w.IsKey).ToList();
-                var control = windows.SelectMany(w => Views(w.ContentView)).OfType<NSControl>().FirstOrDefault(c => c.ActionSelector == selector);
+                var control = windows.SelectMany(WindowViews).OfType<NSControl>().FirstOrDefault(c => c.ActionSelector == selector);
                 var tool = windows.SelectMany(w => w.Toolbar?.Items ?? new List<NSToolbarItem>()).FirstOrDefault(t => t.ActionSelector == selector);
                 var item = MenuItems(application.MainMenu).FirstOrDefault(i => i.ActionSelector == selector);
                 if (control != null) control.PerformClick();
@@ -84,7 +84,7 @@ namespace AppKit
         {
             var path = name.Split('/');
             var windows = NSApplication.SharedApplication.VisibleWindows.OrderByDescending(w => w.IsKey).ToList();
-            var target = windows.SelectMany(w => Views(w.ContentView)).FirstOrDefault(v => v.StubName == path[0] || v.Identifier == path[0]);
+            var target = windows.SelectMany(WindowViews).FirstOrDefault(v => v.StubName == path[0] || v.Identifier == path[0]);
 
             if (target is NSTableView cells && path.Length == 3)
             {
@@ -143,6 +143,11 @@ namespace AppKit
             c = char.ToUpperInvariant(c);
             return c == ' ' ? NSKey.Space : c == '.' ? NSKey.Period : c == ',' ? NSKey.Comma : c == '\'' ? NSKey.Quote : c == '-' ? NSKey.Minus
                    : Enum.TryParse<NSKey>(char.IsDigit(c) ? "D" + c : c.ToString(), out var key) && c < 128 ? key : NSKey.Grave;
+        }
+
+        private static IEnumerable<NSView> WindowViews(NSWindow window)
+        {
+            return (window.Toolbar?.Items ?? new List<NSToolbarItem>()).SelectMany(i => Views(i.View)).Concat(Views(window.ContentView));
         }
 
         private static IEnumerable<NSView> Views(NSView view)

@@ -208,9 +208,10 @@ namespace AppKit
         {
             switch (made)
             {
-                case NSScrollView scroll when value is NSView view: scroll.AddSubview(view); break;
                 case NSToolbarItem tool when value is NSView view: tool.View = view; break;
-                default: SetMember(made, key, value); break;
+                default:
+                    if (!SetMember(made, key, value) && made is NSView parent && value is NSView child) parent.AddSubview(child);
+                    break;
             }
         }
 

@@ -131,6 +131,7 @@ namespace AppKit
 
         public void SelectRow(nint row, bool byExtendingSelection)
         {
+            if (row < 0 || row >= RowCount) return;
             SelectedRow = row;
             _selectedCell = new NSCell(null) { StringValue = CellText((int)row, 0) };
             Runtime.Send(Delegate, "tableViewSelectionDidChange:", new NSNotification { Object = this });

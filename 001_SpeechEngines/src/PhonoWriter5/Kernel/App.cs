@@ -346,6 +346,7 @@ namespace Jalmebex.PhonoWriter.Shared
 
         private void ClearPredictions()
         {
+            PredictionsProvidersManager.Cancel();
             _predictions = new List<string>();
             PredictionsWindow.Clear();
             MainWindow.UnblockKeys(new List<int> { KeyUp, KeyDown, KeyReturn, KeyEnter });

@@ -7,6 +7,7 @@ namespace Jalmebex.PhonoWriter.Shared
     /// <summary>
     /// The settings of the program, kept in an XML file.
     /// </summary>
+    [XmlType("SharedConfiguration")]
     public abstract class Configuration
     {
         [XmlIgnore]

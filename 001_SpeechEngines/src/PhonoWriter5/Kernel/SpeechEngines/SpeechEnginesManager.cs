@@ -27,7 +27,7 @@ namespace Jalmebex.PhonoWriter.SpeechEngines
             set
             {
                 _currentVoice = value;
-                CurrentEngine?.SetVoiceToUse(value);
+                if (value != null) CurrentEngine?.SetVoiceToUse(value);
             }
         }
 

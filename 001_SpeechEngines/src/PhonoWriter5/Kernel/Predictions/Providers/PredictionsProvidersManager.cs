@@ -62,6 +62,15 @@ namespace Jalmebex.PhonoWriter.Shared.Predictions.Providers
         }
 
         /// <summary>
+        /// Drops the requests under way.
+        /// </summary>
+        public void Cancel()
+        {
+            Interlocked.Increment(ref _lastRequest);
+            _cancellation.Cancel();
+        }
+
+        /// <summary>
         /// One prediction a word: the words given most often first, then the most frequent.
         /// </summary>
         public static List<PredictionValue> Merge(IEnumerable<List<PredictionValue>> predictions)

@@ -15,7 +15,7 @@ namespace Jalmebex.PhonoWriter.Shared.Predictions.Algorithms.Fuzzy.Frenchs
             { "gu(?=[eiy])", "g" }, { "g(?=[eiy])", "j" }, { "(?<=.)x$", "" }, { "x", "ks" }, { "w", "v" },
             { "(?<=[aeiouy])s(?=[aeiouy])", "z" }, { "h", "" },
             { "eau", "O" }, { "au", "O" }, { "oi", "W" }, { "ou", "U" },
-            { "(ai|ei)n(?![aeiouy])", "I" }, { "[iy]n(?![aeiouyn])", "I" }, { "[iy]m(?=[bp])", "I" }, { "un(?![aeiouy])", "I" },
+            { "(ai|ei)n(?![aeiouy])", "I" }, { "(?<=i)en(?![aeiouyn])", "I" }, { "[iy]n(?![aeiouyn])", "I" }, { "[iy]m(?=[bp])", "I" }, { "un(?![aeiouy])", "I" },
             { "[ae]n(?![aeiouyn])", "A" }, { "[ae]m(?=[bp])", "A" }, { "on(?![aeiouyn])", "O" }, { "om(?=[bp])", "O" },
             { "ai|ei", "E" }, { "(?<=.)e[rz]$", "E" }, { "et$", "E" },
             { "(?<=.)[ts]$", "" }, { "(?<=.)e$", "" }, { "(?<=.)[ts]$", "" }, { "[ptdx]$", "" },
