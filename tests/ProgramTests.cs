@@ -17,8 +17,8 @@ namespace Jalmebex.PhonoWriter.Tests
         {
             using var program = new TestProgram();
             using var first = program.Start();
-            var screen = first.StandardOutput.ReadLine() + "\n";
-            while (!screen.EndsWith("---\n")) screen += first.StandardOutput.ReadLine() + "\n";
+            string screen = "", line;
+            while ((line = first.StandardOutput.ReadLine()) != null && line != "---") screen += line + "\n";
 
             var second = program.Run();
             first.StandardInput.Close();

@@ -115,12 +115,7 @@ namespace Foundation
 
     public class NSLocale : NSObject
     {
-        public string Identifier { get; }
-
-        public NSLocale(string identifier)
-        {
-            Identifier = identifier;
-        }
+        public NSLocale(string identifier) { }
     }
 
     public struct NSRange

@@ -19,12 +19,7 @@ namespace Jalmebex.PhonoWriter.SpeechEngines.MacNative
 
     public class MacNativeRecognizer : IDisposable
     {
-        public NSLocale Locale { get; }
-
-        public MacNativeRecognizer(NSLocale locale)
-        {
-            Locale = locale;
-        }
+        public MacNativeRecognizer(NSLocale locale) { }
 
         public void PromptPermissionIfNecessary() { }
 
