@@ -112,7 +112,7 @@ namespace Jalmebex.PhonoWriter.Tests
         }
 
         [Fact]
-        public void ARequestOvertakenByANewerOneIsDropped()
+        public async Task ARequestOvertakenByANewerOneIsDropped()
         {
             var provider = new SlowProvider();
             var manager = new PredictionsProvidersManager();
@@ -121,9 +121,9 @@ namespace Jalmebex.PhonoWriter.Tests
             manager.PredictionsFound += (sender, e) => { lock (found) found.AddRange(e.Select(p => p.Text)); };
 
             var first = manager.Predict(new PredictionsRequest { Input = "first" });
-            manager.Predict(new PredictionsRequest { Input = "second" }).Wait();
+            await manager.Predict(new PredictionsRequest { Input = "second" });
             provider.Release.Set();
-            first.Wait();
+            await first;
 
             Assert.Equal(new[] { "second" }, found);
         }
