@@ -113,13 +113,14 @@ namespace Jalmebex.PhonoWriter.Tests
         [Fact]
         public void TheOptionsAreSetFromTheConfigurationAndSavedWhenTheWindowCloses()
         {
-            using var program = new TestProgram();
+            using var program = new TestProgram(c => { c.PredictionsFont = "Times"; c.PredictionsFontSize = 18; c.DefinitionsFont = "Georgia"; c.DefinitionsFontSize = 11; });
 
             var output = program.Run(":showConfiguration:", ":FontButton_Clicked:", "#Font=Courier 16", "#DictionaryComboBox=Français",
+                                     "#ClassicalLengthComboBox=5", "#PictographicPredictionButton", "#PictographicPredictionHidePicturelessButton",
                                      "#VoiceComboBox=Amelie (fr)", "#VoiceSpeedSlider=150", "#VoiceVolumeSlider=0.8", "#ClassicalNumberComboBox=7",
                                      "#FuzzyPredictionButton", "#UseFunctionalButtons", "#ProviderTextField=127.0.0.1:6001", ":AddProviderButton_Clicked:",
                                      "#ProviderTextField=no port", ":AddProviderButton_Clicked:", "#ProviderTextField=127.0.0.1:6002", ":AddProviderButton_Clicked:",
-                                     "#ProvidersTableView=0", ":RemoveProviderButton_Clicked:", ":performClose:");
+                                     "#ProvidersTableView=0", ":RemoveProviderButton_Clicked:", ":performClose:", "ma");
 
             var opened = After(output, ":showConfiguration:");
             Assert.Contains("VoiceComboBox: Daniel (en)", opened);
@@ -131,6 +132,10 @@ namespace Jalmebex.PhonoWriter.Tests
             Assert.Equal(("Courier", 16, 1, "Amelie (fr)", 150, 0.8f), (saved.Font, saved.FontSize, saved.Dictionary, saved.VoiceName, saved.VoiceSpeed, saved.VoiceVolume));
             Assert.Equal((7, false, false), (saved.ClassicPredictionsNumber, saved.FuzzyPredictionActivated, saved.UseFunctionButtons));
             Assert.Equal(new[] { "127.0.0.1:6002" }, saved.Providers);
+            Assert.Equal(("Times", 18, "Georgia", 11, 5), (saved.PredictionsFont, saved.PredictionsFontSize, saved.DefinitionsFont, saved.DefinitionsFontSize, saved.ClassicPredictionsMinCharNumber));
+            Assert.Contains("Picture (PredictionsPicture.png)", After(output, ":performClose:"));
+            Assert.Contains("  maison\n", After(output, "ma"));
+            Assert.DoesNotContain("  manger\n", After(output, "ma"));
         }
 
         [Fact]

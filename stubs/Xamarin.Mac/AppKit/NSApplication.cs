@@ -92,7 +92,8 @@ namespace AppKit
             {
                 Driver.Execute(line);
                 Driver.Settle();
-                Driver.PrintScreen();
+                // A line that ends a modal loop has settled once the loop's caller has gone on: the outer loop prints it.
+                if (stopped == null || !stopped[0]) Driver.PrintScreen();
             }
         }
 

@@ -216,6 +216,10 @@ namespace Jalmebex.PhonoWriter.Shared
             PredictionsWindow.PredictionSelected += (sender, e) => Apply(e);
             PredictionsWindow.SelectionDidChange += OnSelectionDidChange;
             PredictionsWindow.Shortcuts = Configuration.UseFunctionButtons;
+            PredictionsWindow.PredictionsFont = Configuration.PredictionsFont;
+            PredictionsWindow.PredictionsFontSize = Configuration.PredictionsFontSize;
+            PredictionsWindow.DefinitionsFont = Configuration.DefinitionsFont;
+            PredictionsWindow.DefinitionsFontSize = Configuration.DefinitionsFontSize;
 
             InitializeSpyService();
             if (SpyService != null)
@@ -240,6 +244,7 @@ namespace Jalmebex.PhonoWriter.Shared
             PredictionsWindow.SetTopmost(false);
             ConfigurationWindow.ShowDialog();
             PredictionsWindow.Shortcuts = Configuration.UseFunctionButtons;
+            PredictionsWindow.PredictionsPicture = Configuration.PictographicPrediction;
         }
 
         public void ShowTextLearning()
@@ -435,6 +440,11 @@ namespace Jalmebex.PhonoWriter.Shared
 
         private void ShowPredictions(List<string> predictions)
         {
+            if (Configuration.PictographicPrediction && Configuration.PictographicHidePictureless)
+            {
+                var language = LanguagessManager.GetLanguage(Configuration.Dictionary);
+                predictions = predictions.Where(p => language.FindWords("text = $1 AND image IS NOT NULL", p.ToLower()).Count > 0).ToList();
+            }
             _predictions = predictions;
             PredictionsWindow.SetPredictions(new List<string>(predictions));
             if (predictions.Count > 0 && Configuration.UseArrowKeys) MainWindow.BlockKeys(new List<int> { KeyUp, KeyDown });

@@ -10,6 +10,10 @@ namespace Jalmebex.PhonoWriter.Shared
 
         bool ClassicPredictionActivated { get; set; }
 
+        string DefinitionsFont { get; set; }
+
+        int DefinitionsFontSize { get; set; }
+
         int Dictionary { get; set; }
 
         string Font { get; set; }
@@ -28,7 +32,15 @@ namespace Jalmebex.PhonoWriter.Shared
 
         bool PhoneticPredictionActivated { get; set; }
 
+        bool PictographicHidePictureless { get; set; }
+
+        bool PictographicPrediction { get; set; }
+
         bool PredictionsAudition { get; set; }
+
+        string PredictionsFont { get; set; }
+
+        int PredictionsFontSize { get; set; }
 
         List<string> Providers { get; set; }
 

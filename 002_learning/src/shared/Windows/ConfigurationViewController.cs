@@ -179,6 +179,7 @@ namespace Jalmebex.PhonoWriter.Mac
         public void Save()
         {
             Configuration.ClassicPredictionActivated = ClassicalPredictionButton.State == NSCellStateValue.On;
+            Configuration.ClassicPredictionsMinCharNumber = ClassicalLengthComboBox.IntValue;
             Configuration.ClassicPredictionsNumber = ClassicalNumberComboBox.IntValue;
             Configuration.DefinitionsFont = App.PredictionsViewController.DefinitionsFont.FontName;
             Configuration.DefinitionsFontSize = (int)App.PredictionsViewController.DefinitionsFont.PointSize;

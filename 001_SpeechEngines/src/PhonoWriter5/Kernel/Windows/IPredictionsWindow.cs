@@ -12,6 +12,16 @@ namespace Jalmebex.PhonoWriter.Shared.Windows
 
         event EventHandler<string> SelectionDidChange;
 
+        string DefinitionsFont { get; set; }
+
+        int DefinitionsFontSize { get; set; }
+
+        bool PredictionsPicture { get; set; }
+
+        string PredictionsFont { get; set; }
+
+        int PredictionsFontSize { get; set; }
+
         string SelectedPrediction { get; }
 
         bool Shortcuts { get; set; }
