@@ -51,6 +51,7 @@ namespace Jalmebex.PhonoWriter.Tests
         [InlineData(LanguagesEnum.French, "bateau", "bato")]
         [InlineData(LanguagesEnum.French, "maison", "mèzon")]
         [InlineData(LanguagesEnum.French, "chats", "chat")]
+        [InlineData(LanguagesEnum.French, "guerre", "gaire")]
         [InlineData(LanguagesEnum.English, "cat", "kat")]
         public void WordsThatSoundAlikeShareTheirKey(LanguagesEnum language, string word, string alike)
         {

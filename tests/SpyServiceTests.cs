@@ -21,6 +21,9 @@ namespace Jalmebex.PhonoWriter.Tests
             spy.Analyse("TextEdit", "Hello world", 0, 5);
             Assert.Equal(("Hello", 0, 5), (word, spy.WordLocation, spy.WordLength));
 
+            spy.Analyse("TextEdit", "Hello world", 0, 4);
+            Assert.Equal(("Hell", 0, 4), (word, spy.WordLocation, spy.WordLength));
+
             spy.Analyse("Pages", "Hello\u00A0world\u00A0", 12, 0);
             Assert.Equal("world", previous);
         }

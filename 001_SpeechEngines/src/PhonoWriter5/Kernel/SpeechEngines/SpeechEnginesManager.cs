@@ -38,9 +38,9 @@ namespace Jalmebex.PhonoWriter.SpeechEngines
         public SpeechEnginesManager(string enginesDirectory)
         {
             using (var catalog = new DirectoryCatalog(enginesDirectory, "*.dll"))
-            using (var container = new CompositionContainer(catalog))
             {
-                container.ComposeParts(this);
+                // The container is left undisposed: it would dispose the engines, which Dispose does.
+                new CompositionContainer(catalog).ComposeParts(this);
             }
             CurrentEngine = Engines.FirstOrDefault();
         }

@@ -14,6 +14,7 @@ namespace Jalmebex.PhonoWriter.Shared.Utils
         public static Stream Get(string url, out long length)
         {
             var response = Client.Send(new HttpRequestMessage(HttpMethod.Get, url), HttpCompletionOption.ResponseHeadersRead);
+            if (!response.IsSuccessStatusCode) response.Dispose();
             response.EnsureSuccessStatusCode();
             length = response.Content.Headers.ContentLength ?? -1;
             return response.Content.ReadAsStream();

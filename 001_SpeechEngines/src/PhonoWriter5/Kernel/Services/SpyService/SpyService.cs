@@ -14,6 +14,7 @@ namespace Jalmebex.PhonoWriter.Shared.Services.SpyService
         private readonly Processes.Default _defaultConverter;
         private string _lastText;
         private int _lastPosition = -1;
+        private int _lastLength;
 
         public event EventHandler<TextFoundArgs> TextFound;
 
@@ -55,9 +56,10 @@ namespace Jalmebex.PhonoWriter.Shared.Services.SpyService
             text = GetConverter(process).Convert(text);
             location = Math.Max(0, Math.Min(location, text.Length));
             length = Math.Max(0, Math.Min(length, text.Length - location));
-            if (text == _lastText && location == _lastPosition) return;
+            if (text == _lastText && location == _lastPosition && length == _lastLength) return;
             _lastText = text;
             _lastPosition = location;
+            _lastLength = length;
 
             int start = location;
             int end = location + length;

@@ -12,7 +12,7 @@ namespace Jalmebex.PhonoWriter.Shared.Predictions.Algorithms.Fuzzy.Frenchs
         {
             { "ph", "f" }, { "th", "t" }, { "rh", "r" }, { "ch", "X" }, { "sh", "X" }, { "gn", "N" },
             { "qu", "k" }, { "q", "k" }, { "c(?=[eiy])", "s" }, { "c", "k" }, { "ck", "k" },
-            { "gu(?=[eiy])", "g" }, { "g(?=[eiy])", "j" }, { "(?<=.)x$", "" }, { "x", "ks" }, { "w", "v" },
+            { "gu(?=[eiy])", "G" }, { "g(?=[eiy])", "j" }, { "(?<=.)x$", "" }, { "x", "ks" }, { "w", "v" },
             { "(?<=[aeiouy])s(?=[aeiouy])", "z" }, { "h", "" },
             { "eau", "O" }, { "au", "O" }, { "oi", "W" }, { "ou", "U" },
             { "(ai|ei)n(?![aeiouy])", "I" }, { "(?<=i)en(?![aeiouyn])", "I" }, { "[iy]n(?![aeiouyn])", "I" }, { "[iy]m(?=[bp])", "I" }, { "un(?![aeiouy])", "I" },
