@@ -254,6 +254,11 @@ namespace Jalmebex.PhonoWriter.Tests
 
             // The stand-in recognizer hears the spelling it was given: a word no dictionary holds comes back.
             Assert.Contains("  fotto\n", After(program.Run("fotto"), "fotto"));
+
+            // A dictionary of a language that the engine has no recognizer for keeps its other predictions.
+            using var dutch = new TestProgram(c => { c.PhoneticPredictionActivated = true; c.Dictionary = 6; });
+            Paths.Run("sqlite3", dutch.Database, "INSERT INTO languages VALUES (6, 'nl', 'Nederlands'); INSERT INTO words (language, text, fuzzy) VALUES (6, 'fotografie', '')");
+            Assert.Contains("  fotografie\n", After(dutch.Run("foto"), "foto"));
         }
     }
 }

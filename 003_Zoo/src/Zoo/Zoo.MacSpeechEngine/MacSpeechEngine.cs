@@ -174,6 +174,8 @@ namespace Jalmebex.PhonoWriter.SpeechEngines.Mac
             var token = parallelOptions.CancellationToken;
             if ( token.IsCancellationRequested )
                 return new List<Result>();
+            if ( !_recognizersManager.HasRecognizer( lang ) )
+                return new List<Result>();
             return _recognizersManager.GetRecognizer( lang ).Process( url, parallelOptions ).Take( 20 ).ToList();
         }
 
