@@ -2,6 +2,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Jalmebex.PhonoWriter.Core.Database;
+using Jalmebex.PhonoWriter.Core.Enumerations;
+using Jalmebex.PhonoWriter.Shared.Predictions.Algorithms.Fuzzy;
 
 namespace Jalmebex.PhonoWriter.Tests
 {
@@ -35,13 +37,15 @@ namespace Jalmebex.PhonoWriter.Tests
         {
             using var program = new TestProgram();
 
-            var output = program.Run("hel", "<F1>", "app", "<Down>", "<Return>", "wri", "#PredictionsTableView=0", "#PredictionsTableView!", "sm", "<Escape>");
+            // The editor closed and shown again by a double click: its keys still count once.
+            var output = program.Run("hel", "<F1>", "wri", ":performClose:", "#PredictionsTableView=0", "#PredictionsTableView!", "hell", "<Down>", "<Return>",
+                                     "sm", "<Escape>");
 
             Assert.Contains("F1  hello", After(output, "hel"));
             Assert.Contains("TextView: hello \n", After(output, "<F1>"));
-            Assert.Contains("> F1  apple", After(output, "<Down>"));
-            Assert.Contains("TextView: hello apple \n", After(output, "<Return>"));
-            Assert.Contains("TextView: hello apple write \n", After(output, "#PredictionsTableView!"));
+            Assert.Contains("TextView: hello write \n", After(output, "#PredictionsTableView!"));
+            Assert.Contains("> F1  hello", After(output, "<Down>"));
+            Assert.Contains("TextView: hello write hello \n", After(output, "<Return>"));
             Assert.Contains("F1  small", After(output, "sm"));
             Assert.DoesNotContain("F1", After(output, "<Escape>"));
         }
@@ -115,7 +119,7 @@ namespace Jalmebex.PhonoWriter.Tests
         {
             using var program = new TestProgram(c => { c.PredictionsFont = "Times"; c.PredictionsFontSize = 18; c.DefinitionsFont = "Georgia"; c.DefinitionsFontSize = 11; });
 
-            var output = program.Run(":showConfiguration:", ":FontButton_Clicked:", "#Font=Courier 16", "#DictionaryComboBox=Français",
+            var output = program.Run(":showConfiguration:", ":RemoveProviderButton_Clicked:", ":FontButton_Clicked:", "#Font=Courier 16", "#DictionaryComboBox=Français",
                                      "#ClassicalLengthComboBox=5", "#PictographicPredictionButton", "#PictographicPredictionHidePicturelessButton",
                                      "#VoiceComboBox=Amelie (fr)", "#VoiceSpeedSlider=150", "#VoiceVolumeSlider=0.8", "#ClassicalNumberComboBox=7",
                                      "#FuzzyPredictionButton", "#UseFunctionalButtons", "#ProviderTextField=127.0.0.1:6001", ":AddProviderButton_Clicked:",
@@ -159,7 +163,7 @@ namespace Jalmebex.PhonoWriter.Tests
             var picture = Path.Combine(Paths.Root, "002_learning/src/Resources/Images/cat.png");
 
             var output = program.Run(":showWordsManager:", "zebra", ":AddEditButton_Clicked:", "#WordsTV/BalancingColumn/0=many",
-                                     "#WordsTV/BalancingColumn/0=7", "#DefinitionTextView=A striped horse.", ":AlternativeAdd_Clicked:",
+                                     "#WordsTV/BalancingColumn/0=7", "#WordsTV/WordColumn/0=zebu", "#DefinitionTextView=A striped horse.", ":AlternativeAdd_Clicked:",
                                      "#AlternateWordTV/AlternativeColumn/0=zebbra", ":ChangePictureButton_Clicked:", picture, ":performClose:",
                                      ":showWordsManager:", "#SearchTextField", "hou", "#WordsTV=0", ":RemoveButton_Clicked:", ":performClose:");
 
@@ -167,8 +171,8 @@ namespace Jalmebex.PhonoWriter.Tests
             Assert.Contains("ImageView: ", After(output, picture));
             Assert.Contains("--- Alert (Warning): Remove this word?", After(output, ":RemoveButton_Clicked:"));
             var english = new LanguagesManager(Paths.Open(program.Database)).GetLanguage(3);
-            var zebra = english.Words.Single(w => w.Text == "zebra");
-            Assert.Equal(7, zebra.Occurrence);
+            var zebra = english.Words.Single(w => w.Text == "zebu");
+            Assert.Equal((7, Fuzzy.Current("zebu", LanguagesEnum.English)), (zebra.Occurrence, zebra.Fuzzy));
             Assert.Equal("A striped horse.", zebra.GetDefinition().Text);
             Assert.True(File.Exists(Path.Combine(new Mac.Constants().IMAGES_CUSTOM_PATH, zebra.GetImage().FileName)));
             Assert.Equal("zebbra", english.Alternatives.Single(a => a.Word == zebra.Id).Text);
@@ -178,17 +182,34 @@ namespace Jalmebex.PhonoWriter.Tests
         [Fact]
         public void APictureSearchedOnlineBecomesTheWordsPicture()
         {
-            using var server = new OnlineServices();
+            var root = Paths.Temporary();
+            Paths.Run("cp", "-r", Path.Combine(Paths.Root, "stubs/OnlineServices/images"), root);
+            using var server = new OnlineServices(root);
             using var program = new TestProgram(c => c.ImageSearchUrl = server.Url + "search");
+            using var process = program.Start();
+            string Type(string text)
+            {
+                if (text != null) process.StandardInput.WriteLine(text);
+                string screen = "", line;
+                while ((line = process.StandardOutput.ReadLine()) != null && line != "---") screen += line + "\n";
+                return screen;
+            }
 
-            var output = program.Run(":showWordsManager:", "cat", "#WordsTV=0", ":SearchPictureButton_Clicked:", "#ImageListCollection=0");
+            Type(null); Type(":showWordsManager:"); Type("cat"); Type("#WordsTV=0");
+            var found = Type(":SearchPictureButton_Clicked:");
+            File.Delete(Path.Combine(root, "images/black-cat.png"));
+            var failed = Type("#ImageListCollection=0");
+            var chosen = Type("#ImageListCollection=1");
+            process.StandardInput.Close();
+            process.WaitForExit();
 
-            var found = After(output, ":SearchPictureButton_Clicked:");
             Assert.Contains("image: black-cat.png", found);
             Assert.Contains("image: cat.png", found);
+            Assert.Contains("=== Pictures", failed);
             var cat = new LanguagesManager(Paths.Open(program.Database)).GetLanguage(3).Words.Single(w => w.Text == "cat");
             Assert.True(cat.GetImage().IsUpdated);
-            Assert.Contains($"ImageView: {cat.GetImage().FileName}", After(output, "#ImageListCollection=0"));
+            Assert.Contains($"ImageView: {cat.GetImage().FileName}", chosen);
+            Assert.Equal("1\n", Paths.Run("sqlite3", program.Database, "SELECT count(*) FROM images WHERE is_updated = 1"));
         }
 
         [Fact]

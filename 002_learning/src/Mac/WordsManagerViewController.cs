@@ -116,6 +116,9 @@ namespace Jalmebex.PhonoWriter.Mac
                 }
             }
 
+            _wordsToUpdate.Clear();
+            _alternativesToUpdate.Clear();
+
             // Update definition
             if (_definitionChanged && WordsTV.SelectedWord != null)
             {
@@ -332,6 +335,7 @@ namespace Jalmebex.PhonoWriter.Mac
             if (selectedAlt != null)
             {
                 AlternateWordTV.WordsAlternative.Remove(selectedAlt);
+                _alternativesToUpdate.Remove(selectedAlt);
 
                 AlternativeRemoveBtn.Enabled = false;
 

@@ -61,7 +61,6 @@ namespace AppKit
         internal NSArrayController ContentBinding;
         private readonly Dictionary<(int, int), NSView> _views = new Dictionary<(int, int), NSView>();
         private int _rows;
-        private NSCell _selectedCell;
 
         public NSTableView() { }
 
@@ -87,7 +86,7 @@ namespace AppKit
 
         public bool AllowsEmptySelection { get; set; } = true;
 
-        public override NSCell SelectedCell => _selectedCell;
+        public override NSCell SelectedCell => SelectedRow < 0 ? null : new NSCell(null) { StringValue = CellText((int)SelectedRow, 0) };
 
         public override bool AcceptsFirstResponder() => true;
 
@@ -133,7 +132,6 @@ namespace AppKit
         {
             if (row < 0 || row >= RowCount) return;
             SelectedRow = row;
-            _selectedCell = new NSCell(null) { StringValue = CellText((int)row, 0) };
             Runtime.Send(Delegate, "tableViewSelectionDidChange:", new NSNotification { Object = this });
         }
 

@@ -56,6 +56,7 @@ namespace Jalmebex.PhonoWriter.Mac
         public override void ViewDidAppear()
         {
             TextView.Delegate = this;
+            TextView.OnKeyDown -= TextView_OnKeyDown;
             TextView.OnKeyDown += TextView_OnKeyDown;
             var font = NSFont.FromFontName(App.Configuration.Font, (nfloat) App.Configuration.FontSize);
             NSFontManager.SharedFontManager.SetSelectedFont(font, false);
@@ -196,7 +197,7 @@ namespace Jalmebex.PhonoWriter.Mac
                 return;
             }
 
-            if (file.Contains(".rtf"))
+            if (file.EndsWith(".rtf"))
             {
                 TextView.FromRtfdFile(file);
             }
@@ -222,7 +223,7 @@ namespace Jalmebex.PhonoWriter.Mac
                 return;
             }
 
-            if (file.Contains(".rtf"))
+            if (file.EndsWith(".rtf"))
             {
                 (TextView as NSText).RtfFromRange(new NSRange(0, TextView.TextStorage.Length)).Save(file, true);
             }

@@ -4,6 +4,8 @@ using AppKit;
 using Foundation;
 
 using Jalmebex.PhonoWriter.Core.Database.Models;
+using Jalmebex.PhonoWriter.Core.Enumerations;
+using Jalmebex.PhonoWriter.Shared.Predictions.Algorithms.Fuzzy;
 
 namespace Jalmebex.PhonoWriter.Mac
 {
@@ -52,6 +54,8 @@ namespace Jalmebex.PhonoWriter.Mac
                     switch (view.Identifier)
                     {
                         case "WordColumn":
+                            datasource.Words[(int)view.Tag].Text = view.StringValue;
+                            datasource.Words[(int)view.Tag].Fuzzy = Fuzzy.Current(view.StringValue, (LanguagesEnum)datasource.Words[(int)view.Tag].LanguageId);
                             if (WordUpdated != null)
                                 WordUpdated(this, datasource.Words[(int)view.Tag]);
                             break;

@@ -30,7 +30,7 @@ namespace Jalmebex.PhonoWriter.Mac
     {
       get
       {
-        if (DataSource == null) return "";
+        if (DataSource == null || SelectedIndex < 0) return "";
         return (DataSource as StringsComboBoxDataSource).Items[(int)SelectedIndex];
       }
     }

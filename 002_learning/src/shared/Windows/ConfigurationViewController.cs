@@ -255,7 +255,7 @@ namespace Jalmebex.PhonoWriter.Mac
             DidChangeValue("providerModelArray");
         }
 
-        [Export("removeObjectFromProvidernModelArrayAtIndex:")]
+        [Export("removeObjectFromProviderModelArrayAtIndex:")]
         public void RemoveProvider(nint index)
         {
             WillChangeValue("providerModelArray");
@@ -280,7 +280,7 @@ namespace Jalmebex.PhonoWriter.Mac
         private void AddProviderButton_Clicked(NSObject sender)
         {
             string text = ProviderTextField.StringValue;
-            MatchCollection matches = Regex.Matches(text, @"([^\:]+):([0-9]{4,5})");
+            MatchCollection matches = Regex.Matches(text, @"^([^\:]+):([0-9]{4,5})$");
             if (matches.Count > 0)
             {
                 if (!App.PredictionsProvidersManager.Providers.ContainsKey(text))
@@ -328,8 +328,9 @@ namespace Jalmebex.PhonoWriter.Mac
         [Action("RemoveProviderButton_Clicked:")]
         private void RemoveProviderButton_Clicked(NSObject sender)
         {
-            RemoveProvider(ProvidersTableView.SelectedRow);
+            if (ProvidersTableView.SelectedRow < 0) return;
             string name = ProvidersTableView.SelectedCell.StringValue;
+            RemoveProvider(ProvidersTableView.SelectedRow);
             App.PredictionsProvidersManager.RemoveProvider(name);
             Configuration.Providers.Remove(name);
         }

@@ -100,10 +100,14 @@ namespace Jalmebex.PhonoWriter.Mac
                 Image file = new Image();
                 file.IsUpdated = true;
                 file.FileName = DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
-                file.Id = App.DatabaseController.ImagesController.Create(file);
 
                 var fileName = System.IO.Path.Combine(this.App.Constants.IMAGES_CUSTOM_PATH, file.FileName);
-                webClient.DownloadFile(imageUrl, fileName);
+                try {
+                    webClient.DownloadFile(imageUrl, fileName);
+                } catch (WebException) {
+                    return;
+                }
+                file.Id = App.DatabaseController.ImagesController.Create(file);
 
                 word.Image = file.Id;
                 this.App.LanguagessManager.CurrentLanguage.Update(word);
