@@ -17,7 +17,7 @@ namespace Jalmebex.PhonoWriter.Tests
         // tests/bin/<Configuration>/net10.0/
         public static readonly string Configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')).Parent.Name;
 
-        public static string Sql => Path.Combine(Root, "002_learning/src/Resources/dictionaries_v2.sql");
+        public static string Sql => Path.Combine(Root, "src/PhonoWriter.Mac/Resources/dictionaries_v2.sql");
 
         public static string Temporary()
         {
@@ -77,9 +77,9 @@ namespace Jalmebex.PhonoWriter.Tests
 
         public TestProgram(Action<Mac.Configuration> configure = null)
         {
-            Paths.Run("cp", "-r", Path.Combine(Paths.Root, "002_learning/src/bin", Paths.Configuration, "PhonoWriter.app"), _folder);
+            Paths.Run("cp", "-r", Path.Combine(Paths.Root, "src/PhonoWriter.Mac/bin", Paths.Configuration, "PhonoWriter.app"), _folder);
             Paths.NewDictionary(Database);
-            Paths.Run("cp", "-r", Path.Combine(Paths.Root, "002_learning/src/Resources/Images"), Path.Combine(Bundle, "Contents/Resources"));
+            Paths.Run("cp", "-r", Path.Combine(Paths.Root, "src/PhonoWriter.Mac/Resources/Images"), Path.Combine(Bundle, "Contents/Resources"));
             var common = Path.GetDirectoryName(ConfigurationFile);
             if (Directory.Exists(common)) Directory.Delete(common, true);
 

@@ -160,7 +160,7 @@ namespace Jalmebex.PhonoWriter.Tests
         public void TheWordsManagerSearchesAddsEditsAndRemovesWords()
         {
             using var program = new TestProgram();
-            var picture = Path.Combine(Paths.Root, "002_learning/src/Resources/Images/cat.png");
+            var picture = Path.Combine(Paths.Root, "src/PhonoWriter.Mac/Resources/Images/cat.png");
 
             var output = program.Run(":showWordsManager:", "zebra", ":AddEditButton_Clicked:", "#WordsTV/BalancingColumn/0=many",
                                      "#WordsTV/BalancingColumn/0=7", "#WordsTV/WordColumn/0=zebu", "#DefinitionTextView=A striped horse.", ":AlternativeAdd_Clicked:",
