@@ -324,7 +324,7 @@ namespace Jalmebex.PhonoWriter.Mac
 
                 PredictionsWindowController = _storyboard.InstantiateControllerWithIdentifier("PredictionsWindow") as PredictionsWindowController;
                 PredictionsViewController = PredictionsWindowController.View;
-                PredictionsViewController.PredictionsFont = NSFont.FromFontName(Configuration.Font, (nfloat)Configuration.FontSize);
+                PredictionsViewController.PredictionsFont = NSFont.FromFontName(Configuration.Font, Configuration.FontSize);
                 PredictionsViewController.PredictionSelected += (sender, e) =>
                 {
                 };
@@ -348,16 +348,16 @@ namespace Jalmebex.PhonoWriter.Mac
 
                 AboutWindowController = new AboutWindowController();
 
-                MainWindow = (IMainWindow)MainWindowController;
-                PredictionsWindow = (IPredictionsWindow)PredictionsWindowController;
-                WordsManagementWindow = (IWindow)WordsManagerWindowController;
-                ConfigurationWindow = (IWindow)ConfigurationWindowController;
-                TextLearningWindow = (IWindow)TextLearnerWindowController;
-                AboutWindow = (IWindow)AboutWindowController;
+                MainWindow = MainWindowController;
+                PredictionsWindow = PredictionsWindowController;
+                WordsManagementWindow = WordsManagerWindowController;
+                ConfigurationWindow = ConfigurationWindowController;
+                TextLearningWindow = TextLearnerWindowController;
+                AboutWindow = AboutWindowController;
             });
 
             _macRelationshipPredictor = new MacRelationshipPredictor();
-            PredictionsService.OverrideRelationshipPredictor((IPredictor)_macRelationshipPredictor);
+            PredictionsService.OverrideRelationshipPredictor(_macRelationshipPredictor);
         }
 
         protected override void LoadConfiguration()

@@ -20,8 +20,7 @@ namespace Jalmebex.PhonoWriter.Mac
                 // Populate the UI with the model data
                 backgroundBox.Title = value.imgUrl;
                
-                var image1 = new NSImage(new NSUrl(value.imgUrl));
-                image.Image = image1;
+                image.Image = new NSImage(new NSUrl(value.imgUrl));
                  
             }
         }

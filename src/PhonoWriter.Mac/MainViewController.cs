@@ -58,7 +58,7 @@ namespace Jalmebex.PhonoWriter.Mac
             TextView.Delegate = this;
             TextView.OnKeyDown -= TextView_OnKeyDown;
             TextView.OnKeyDown += TextView_OnKeyDown;
-            var font = NSFont.FromFontName(App.Configuration.Font, (nfloat) App.Configuration.FontSize);
+            var font = NSFont.FromFontName(App.Configuration.Font, App.Configuration.FontSize);
             NSFontManager.SharedFontManager.SetSelectedFont(font, false);
             TextView.Font = NSFontManager.SharedFontManager.SelectedFont;
         }
@@ -142,7 +142,7 @@ namespace Jalmebex.PhonoWriter.Mac
                 return new NSRange(0, 0);
             }
 
-            var text            = string.Copy(TextView.TextStorage.Value);
+            var text            = TextView.TextStorage.Value;
             var reachedEnding   = false;
             int i               = (int) position.Location - 1;
 
@@ -225,7 +225,7 @@ namespace Jalmebex.PhonoWriter.Mac
 
             if (file.EndsWith(".rtf"))
             {
-                (TextView as NSText).RtfFromRange(new NSRange(0, TextView.TextStorage.Length)).Save(file, true);
+                TextView.RtfFromRange(new NSRange(0, TextView.TextStorage.Length)).Save(file, true);
             }
             else
             {

@@ -101,7 +101,7 @@ namespace Jalmebex.PhonoWriter.Mac
 
         private void UpdateStatus()
         {
-            var text = (string)TextView.Value;
+            var text = TextView.Value;
             var matches = regex.Matches(text);
 
             pairs.Clear();

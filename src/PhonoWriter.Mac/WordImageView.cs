@@ -59,9 +59,9 @@ namespace Jalmebex.PhonoWriter.Mac
                     var fileName = string.Empty;
 
                     if (image.IsUpdated == true)
-                        fileName = Path.Combine(App.Current.Constants.IMAGES_CUSTOM_PATH, $"{image.FileName}");
+                        fileName = Path.Combine(App.Current.Constants.IMAGES_CUSTOM_PATH, image.FileName);
                     else
-                        fileName = Path.Combine(App.Current.Constants.IMAGES_PATH, $"{image.FileName}");
+                        fileName = Path.Combine(App.Current.Constants.IMAGES_PATH, image.FileName);
 
                     if (File.Exists(fileName) == true)
                         Image = new NSImage(fileName);

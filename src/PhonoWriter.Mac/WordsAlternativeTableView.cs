@@ -165,7 +165,7 @@ namespace Jalmebex.PhonoWriter.Mac {
 
         public void EditLastCell() {
             var lastIndex = WordsAlternative.Count -1;
-            var vw = (NSView)ViewWithTag(lastIndex);
+            var vw = ViewWithTag(lastIndex);
             if (vw != null) {
                 vw.BecomeFirstResponder();
             }

@@ -64,7 +64,7 @@ namespace Jalmebex.PhonoWriter.Mac
                             int IntValue;
                             if (int.TryParse(view.StringValue, out IntValue))
                             {
-                                datasource.Words[(int)view.Tag].Occurrence = (int)IntValue;
+                                datasource.Words[(int)view.Tag].Occurrence = IntValue;
 
                                 if (WordUpdated != null)
                                     WordUpdated(this, datasource.Words[(int)view.Tag]);

@@ -16,8 +16,7 @@ namespace Jalmebex.PhonoWriter.SpeechEngines.Mac
 
         private void CreateRecognizer(string lang)
         {
-            var liang = lang;
-            _recognizers.Add(liang, new NativeSpeechRecognizer(liang));
+            _recognizers.Add(lang, new NativeSpeechRecognizer(lang));
         }
 
         public void Dispose()
