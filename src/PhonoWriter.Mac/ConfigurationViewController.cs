@@ -53,21 +53,21 @@ namespace Jalmebex.PhonoWriter.Mac
         private void RefreshVoiceCombobox()
         {
             string currentIso = App.LanguagessManager.Languages[(int)DictionaryComboBox.SelectedIndex].Iso;
-            List<string> vlist = App.SpeechEnginesManager.CurrentEngine.AvailableVoices;
-            List<string> vlistf = vlist.Where(lng => lng.Contains("(" + currentIso + ")")).ToList();
-            if (vlistf.Count > 0)
+            List<string> voices = App.SpeechEnginesManager.CurrentEngine.AvailableVoices;
+            List<string> languageVoices = voices.Where(lng => lng.Contains("(" + currentIso + ")")).ToList();
+            if (languageVoices.Count > 0)
             {
-                vlist = vlistf;
+                voices = languageVoices;
             }
-            VoiceComboBox.DataSource = new StringsComboBoxDataSource(vlist);
-            if (vlist.Contains(Configuration.VoiceName))
+            VoiceComboBox.DataSource = new StringsComboBoxDataSource(voices);
+            if (voices.Contains(Configuration.VoiceName))
             {
                 VoiceComboBox.Select(Configuration.VoiceName);
             }
             else
             {
-                VoiceComboBox.Select(vlist.First());
-                Configuration.VoiceName = vlist.First();
+                VoiceComboBox.Select(voices.First());
+                Configuration.VoiceName = voices.First();
                 VoiceComboBox_Changed(null);
             }
         }
@@ -151,11 +151,11 @@ namespace Jalmebex.PhonoWriter.Mac
             /*
 			 * Predictions providers
 			 */
-            foreach (KeyValuePair<string, PredictionsProvider> tupple in App.PredictionsProvidersManager.Providers)
+            foreach (KeyValuePair<string, PredictionsProvider> provider in App.PredictionsProvidersManager.Providers)
             {
-                if (tupple.Key != "localhost")
+                if (provider.Key != "localhost")
                 {
-                    AddProvider(new ProviderModel(tupple.Key));
+                    AddProvider(new ProviderModel(provider.Key));
                 }
             }
         }

@@ -97,19 +97,19 @@ namespace Jalmebex.PhonoWriter.Mac
 
             using (WebClient webClient = new WebClient()) {
 
-                Image file = new Image();
-                file.IsUpdated = true;
-                file.FileName = DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
+                Image image = new Image();
+                image.IsUpdated = true;
+                image.FileName = DateTime.Now.ToString("yyyyMMddHHmmss") + ".jpg";
 
-                var fileName = System.IO.Path.Combine(this.App.Constants.IMAGES_CUSTOM_PATH, file.FileName);
+                var fileName = System.IO.Path.Combine(this.App.Constants.IMAGES_CUSTOM_PATH, image.FileName);
                 try {
                     webClient.DownloadFile(imageUrl, fileName);
                 } catch (WebException) {
                     return;
                 }
-                file.Id = App.DatabaseController.ImagesController.Create(file);
+                image.Id = App.DatabaseController.ImagesController.Create(image);
 
-                word.Image = file.Id;
+                word.Image = image.Id;
                 this.App.LanguagessManager.CurrentLanguage.Update(word);
 
                 PictureUpdated.Invoke(this, word);
@@ -156,8 +156,8 @@ namespace Jalmebex.PhonoWriter.Mac
         [Export("collectionView:didSelectItemsAtIndexPaths:")]
         public override void ItemsSelected(NSCollectionView collectionView, NSSet indexPaths)
         {
-            var indexPath = indexPaths.ToArray<NSIndexPath>().First().Item;
-            this.ImagePicked(this, new ImagePicked((int)indexPath));
+            var item = indexPaths.ToArray<NSIndexPath>().First().Item;
+            this.ImagePicked(this, new ImagePicked((int)item));
         }
     }
 

@@ -25,8 +25,8 @@ namespace Jalmebex.PhonoWriter.Mac {
 
             var contextWords = context.Split(" ");
 
-            var c = string.Join(" ", contextWords.TakeLast(2));
-            if (c.LastIndexOf(input) < 0) return results;
+            var lastWords = string.Join(" ", contextWords.TakeLast(2));
+            if (lastWords.LastIndexOf(input) < 0) return results;
 
 
 

@@ -237,7 +237,7 @@ namespace Jalmebex.PhonoWriter.Mac
 
         #endregion
 
-        #region IDirector Methods
+        #region IMainWindow Methods
 
         public void Activate()
         {

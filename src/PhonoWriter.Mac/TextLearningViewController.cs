@@ -95,8 +95,8 @@ namespace Jalmebex.PhonoWriter.Mac
         private Word CreateWordInCurrentDictionnary(string word)
         {
             var language = App.LanguagessManager.Languages[App.Configuration.Dictionary - 1];
-            var soundex = Fuzzy.Current(word, (LanguagesEnum)language.Id);
-            return language.Create(new Word(language.Id, word, soundex));
+            var fuzzy = Fuzzy.Current(word, (LanguagesEnum)language.Id);
+            return language.Create(new Word(language.Id, word, fuzzy));
         }
 
         private void UpdateStatus()

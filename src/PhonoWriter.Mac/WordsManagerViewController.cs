@@ -306,9 +306,9 @@ namespace Jalmebex.PhonoWriter.Mac
 
             if (!_words.Any(w => w.Text == word))
             {
-                string wordWithAccents = Fuzzy.Current(word, (LanguagesEnum)Dictionary.Id);
+                string fuzzy = Fuzzy.Current(word, (LanguagesEnum)Dictionary.Id);
 
-                Word newWord = Dictionary.Create(new Word(Dictionary.Id, word, wordWithAccents));
+                Word newWord = Dictionary.Create(new Word(Dictionary.Id, word, fuzzy));
 
                 WordsTV.Add(newWord);
                 WordsTV.SelectRow(WordsTV.RowCount - 1, false);
