@@ -140,6 +140,12 @@ namespace Jalmebex.PhonoWriter.Tests
             Assert.Contains("Picture (PredictionsPicture.png)", After(output, ":performClose:"));
             Assert.Contains("  maison\n", After(output, "ma"));
             Assert.DoesNotContain("  manger\n", After(output, "ma"));
+
+            // Remove clicked again once the last row is gone: nothing is selected, the list stays.
+            output = program.Run(":showConfiguration:", "#ProviderTextField=127.0.0.1:6003", ":AddProviderButton_Clicked:", "#ProvidersTableView=1",
+                                 ":RemoveProviderButton_Clicked:", ":RemoveProviderButton_Clicked:", ":performClose:");
+            Assert.Contains("  127.0.0.1:6002\n", After(output, ":RemoveProviderButton_Clicked:"));
+            Assert.Equal(new[] { "127.0.0.1:6002" }, TestProgram.SavedConfiguration().Providers);
         }
 
         [Fact]

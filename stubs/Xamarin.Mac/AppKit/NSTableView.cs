@@ -72,7 +72,10 @@ namespace AppKit
 
         public INSTableViewDelegate Delegate { get; set; }
 
-        public nint SelectedRow { get; private set; } = -1;
+        /// <summary>
+        /// No selection once the selected row is past the last one (the bound array shrank), as on macOS.
+        /// </summary>
+        public nint SelectedRow { get => field < RowCount ? field : (field = -1); private set; } = -1;
 
         public nint SelectedRowCount => SelectedRow < 0 ? 0 : 1;
 
